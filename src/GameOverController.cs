@@ -71,6 +71,7 @@ public class GameOverController : MonoBehaviour {
 		bestTM.text = PlayerPrefs.GetInt("score",0)+"";
 		gameObject.SetActive(true);
 		instantReplay.RefreshEnabled();
+		instantReplay.RefreshSpotlight();
 		TweenParms myAnimation = new TweenParms().Prop("localScale", new Vector3(1,1,1))
 								   .Ease(EaseType.EaseInOutSine).Delay(1).OnComplete(GameOverScreenComplete);
 		Holoville.HOTween.HOTween.To (this.gameObject.transform, 0.5f, myAnimation);	
@@ -174,6 +175,7 @@ public class GameOverController : MonoBehaviour {
 		string nn;
 		if (sender!=null) {
 			nn = (sender as InputDialog).currentValue;
+			PlayerPrefs.SetString("NickName", nn);
 			(sender as InputDialog).HideDialog();
 		}
 		else nn = PlayerPrefs.GetString("NickName", "jordan");

@@ -55,8 +55,7 @@ public class InventoryController : MonoBehaviour {
 
 		for (var wearing = 0; wearing < 1; wearing++) {
 			foreach (Item item in Manager.Instance.data.items) {
-				// Only items of type 0 get a button.
-				if (item.type == 0) {
+				if (item.type == Item.TYPE_WEARABLE) {
 					var obj = Instantiate<GameObject> (itemPrototype);
 					var itemButton = obj.GetComponent<InventoryItemButton> ();
 					itemButton.item = item;

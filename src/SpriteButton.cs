@@ -5,7 +5,7 @@ using UnityEngine.SocialPlatforms;
 /// <summary>
 /// Sprite button that fires buttonClick on release, and only while the pointer is still over it.
 /// </summary>
-public class ButtonScript : MonoBehaviour
+public class SpriteButton : MonoBehaviour
 {
 	public delegate void ButtonClick(object sender);
 	public ButtonClick buttonClick;

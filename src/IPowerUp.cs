@@ -1,0 +1,6 @@
+public interface IPowerUp
+{
+	void Refill();
+	void Select();
+	void Deselect();
+}
