@@ -67,7 +67,7 @@ public static class Player
 				Engine.Run(float.Parse(Arg(1, "1")));
 				return "";
 			case "load":
-				UnityEngine.SceneManagement.SceneManager.LoadScene(int.Parse(Arg(1, "0")));
+				Engine.LoadScene(int.Parse(Arg(1, "0")));
 				Engine.Frame();
 				return "";
 			case "show":

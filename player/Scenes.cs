@@ -81,7 +81,7 @@ public static class Scenes
 		purse.totalCoinsText = Add<Text>(purse.gameObject);
 		purse.shopIcon = UI("Shop Icon", canvas, 250, 280);
 
-		var store = Add<StoreController>(UI("Store", canvas, 0, -800, false));
+		var store = Add<StoreController>(UI("StorePanel", canvas, 0, -800, false));
 		store.storeServer = server + "/store";
 		store.contentView = UI("Content", store.transform);
 		store.carrotLoader = UI("Loader", store.transform);
@@ -101,7 +101,7 @@ public static class Scenes
 		view.buyButton = UIButton("Buy", view.transform);
 		store.productViewProto = view;
 
-		var inventory = Add<InventoryController>(UI("Inventory", canvas, 0, -370, false));
+		var inventory = Add<InventoryController>(UI("InventoryPanel", canvas, 0, -370, false));
 		inventory.emptyText = Label("Empty", inventory.transform, "Nothing to wear yet");
 		inventory.items = UI("Items", inventory.transform);
 		var item = UI("Item", inventory.transform, active: false);
@@ -268,7 +268,7 @@ public static class Scenes
 		Add<TextMesh>(over.rankBoard);
 		Add<LeaderboardRankingAlert>(over.rankBoard);
 
-		var replay = Make("Instant Replay", window.transform, 0, -2, 2, 1);
+		var replay = Make("Replay", window.transform, 0, -2, 2, 1);
 		Add<tk2dSlicedSprite>(replay);
 		Add<BoxCollider>(replay);
 		var ir = Add<InstantReplay>(replay);
