@@ -22,6 +22,8 @@ public class FormationController : MonoBehaviour {
 			// launch.
 			birdGameObject.GetComponent<Rigidbody2D>().isKinematic = true;
 			birdGameObject.transform.localPosition = birdController.originalPos;
+			// KillBird hides a stomped bird's renderer; shown again here with the bird.
+			birdGameObject.GetComponent<Renderer>().enabled = true;
 			birdGameObject.SetActive(true);
 		}
 	}

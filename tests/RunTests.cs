@@ -114,6 +114,7 @@ public class RunTests : Play
 
 		Place("Formation", -100, 0);
 		Find("Formation").GetComponent<FormationController>().RestorePositions();
+		Assert.True(bird.GetComponent<Renderer>().enabled);
 		Do("wait 2");
 		Place("Formation", -3.8f, -2.9f);
 		Do("wait 0.1");

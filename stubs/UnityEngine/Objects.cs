@@ -144,7 +144,6 @@ namespace UnityEngine
 		public string tag { get => gameObject.tag; set => gameObject.tag = value; }
 		public T GetComponent<T>() => gameObject.GetComponent<T>();
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
-		public void SendMessage(string methodName, object value = null) => gameObject.SendMessage(methodName, value);
 
 		internal virtual Component Copy()
 		{
@@ -182,7 +181,6 @@ namespace UnityEngine
 		}
 
 		public Coroutine StartCoroutine(IEnumerator routine) => Loop.Start(this, routine);
-		public void StopAllCoroutines() => Loop.routines.RemoveAll(r => r.owner == this);
 		public void Invoke(string methodName, float time) => InvokeRepeating(methodName, time, -1);
 		public void InvokeRepeating(string methodName, float time, float repeatRate) =>
 			Loop.invokes.Add(new Loop.Invocation { owner = this, method = methodName, at = Time.time + time, repeat = repeatRate });
