@@ -13,7 +13,7 @@ using Xunit;
 /// </summary>
 public abstract class Play : IDisposable
 {
-	static int port = 47310;
+	static int port = new System.Random().Next(40000, 60000);
 	protected string url;
 	protected readonly string data = Path.Combine(Path.GetTempPath(), "bunny-test-" + Guid.NewGuid().ToString("N"));
 	HttpListener server;
@@ -33,7 +33,12 @@ public abstract class Play : IDisposable
 	protected void Serve(int storeVersion, string storeDir)
 	{
 		server?.Close();
-		server = Server.Start(++port, storeVersion, storeDir);
+		// A port a recent run has just closed may still be held: the next one is taken.
+		while (true)
+		{
+			try { server = Server.Start(++port, storeVersion, storeDir); break; }
+			catch (HttpListenerException) { }
+		}
 		url = "http://127.0.0.1:" + port;
 		Player.Boot(url, data);
 	}
