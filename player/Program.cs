@@ -86,6 +86,7 @@ public static class Player
 			if (o.GetComponent<Text>() is Text t && t.text != "") s.AppendLine($"{o.name}: {t.text}");
 		}
 		foreach (var d in Engine.Drawn) s.AppendLine("GUI: " + d);
+		s.AppendLine("buttons: " + string.Join(", ", Engine.Objects.Where(o => o.activeInHierarchy && o.GetComponent<Button>() != null).Select(o => o.name)));
 		var m = Manager.Instance;
 		s.AppendLine($"coins {m.coins}, kills {m.kills}, lifetime coins {m.data.totalCoins}, began {m.isBegan}, game over {m.isGameOver}, muted {m.soundMuted}");
 		var bunny = GameObject.Find("Rabbit")?.GetComponent<BunnyController>();
