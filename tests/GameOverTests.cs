@@ -18,16 +18,6 @@ public class GameOverTests : Play
 
 	static string Text(string name) => Find(name).GetComponent<TextMesh>().text;
 
-	static void EndRoundWith(int coins, int kills)
-	{
-		Do("load 1");
-		Do("tap");
-		M.touchedBarOnce = true;
-		M.coins = coins;
-		M.kills = kills;
-		Do("wait 5");
-	}
-
 	[Fact]
 	public void TheWindowCountsUpKeepsTheHiscoreAndCoinsAndPostsAndRanksTheScore()
 	{
@@ -63,7 +53,7 @@ public class GameOverTests : Play
 	public void AScoreEqualToTheBestIsNoNewHiscore()
 	{
 		PlayerPrefs.SetInt("score", 5);
-		EndRoundWith(3, 2);
+		LoseRound(3, 2);
 		Assert.False(Find("GameOver").GetComponent<GameOverController>().newHiscore);
 		Assert.Equal("5", Text("Best"));
 	}
@@ -71,7 +61,7 @@ public class GameOverTests : Play
 	[Fact]
 	public void ShareAsksForANicknamePostsLogsInSharesAndOpensTheLeaderboard()
 	{
-		EndRoundWith(3, 0);
+		LoseRound(3, 0);
 		Assert.Empty(TodaysScores());
 		var log = new StringWriter();
 		var console = Console.Out;
@@ -104,7 +94,7 @@ public class GameOverTests : Play
 	[Fact]
 	public void AnEmptyNicknameFallsBackToTheOfferedOneWhichLaterRoundsUseWithoutAsking()
 	{
-		EndRoundWith(1, 1);
+		LoseRound(1, 1);
 		Do("send GameOver ShareClick");
 		Do("wait 1.2");
 		var dialog = Find("Dialog").GetComponent<InputDialog>();
@@ -117,7 +107,7 @@ public class GameOverTests : Play
 		Assert.Equal(offered, PlayerPrefs.GetString("NickName"));
 		Do("send Leaderboard HideDialog");
 
-		EndRoundWith(2, 2);
+		LoseRound(2, 2);
 		Assert.Equal(new[] { offered + " 2 2", offered + " 1 1" }, TodaysScores());
 		Do("send GameOver ShareClick");
 		Assert.False(Find("GameOver").GetComponent<GameOverController>().inputDialog.isShowing);

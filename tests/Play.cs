@@ -70,11 +70,13 @@ public abstract class Play : IDisposable
 	/// <summary>
 	/// Starts a run and ends it on the grass after a bar landing; the window has opened and counted.
 	/// </summary>
-	protected static void LoseRound()
+	protected static void LoseRound(int coins = 0, int kills = 0)
 	{
 		Do("load 1");
 		Do("tap");
 		M.touchedBarOnce = true;
+		M.coins = coins;
+		M.kills = kills;
 		Do("wait 2");
 		Assert.True(M.isGameOver);
 		Do("wait 3");

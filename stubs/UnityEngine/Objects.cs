@@ -126,11 +126,7 @@ namespace UnityEngine
 
 		public void SendMessage(string methodName, object value = null)
 		{
-			foreach (var c in comps.OfType<MonoBehaviour>().ToArray())
-			{
-				var m = Loop.Method(c.GetType(), methodName);
-				if (m != null) Loop.Call(c, m, value);
-			}
+			foreach (var c in comps.OfType<MonoBehaviour>().ToArray()) Loop.Message(c, methodName, value);
 		}
 
 		public static GameObject Find(string name) => Loop.objects.FirstOrDefault(o => o.name == name && o.activeInHierarchy);
