@@ -111,14 +111,16 @@ namespace UnityEngine
 		internal static void Step(float dt)
 		{
 			var all = Colliders();
+			// Each collider's body, found once a step rather than for every pair.
+			var bodies = all.Select(c => c.body).ToList();
 			foreach (var rb in Loop.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.GetComponents<Rigidbody2D>()).Where(Dynamic).ToList())
 			{
 				rb.velocity += (gravity * rb.gravityScale + rb.force / rb.mass) * dt;
 				rb.force = Vector2.zero;
 				var t = rb.transform;
 				t.position += (Vector3)(rb.velocity * dt);
-				foreach (var a in all.Where(c => c.body == rb))
-					foreach (var b in all.Where(c => c.body != rb && !Dynamic(c.body)))
+				foreach (var a in all.Where((c, i) => bodies[i] == rb))
+					foreach (var b in all.Where((c, i) => bodies[i] != rb && !Dynamic(bodies[i])))
 					{
 						Bounds A = a.box, B = b.box;
 						float px = Mathf.Min(A.max.x - B.min.x, B.max.x - A.min.x), py = Mathf.Min(A.max.y - B.min.y, B.max.y - A.min.y);
@@ -139,7 +141,6 @@ namespace UnityEngine
 			}
 
 			var now = new HashSet<(Collider2D, Collider2D)>();
-			var bodies = all.Select(c => c.body).ToList();
 			for (int i = 0; i < all.Count; i++)
 				for (int j = i + 1; j < all.Count; j++)
 				{
