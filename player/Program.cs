@@ -89,11 +89,31 @@ public static class Player
 		s.AppendLine("buttons: " + string.Join(", ", Engine.Objects.Where(o => o.activeInHierarchy && o.GetComponent<Button>() != null).Select(o => o.name)));
 		var m = Manager.Instance;
 		s.AppendLine($"coins {m.coins}, kills {m.kills}, lifetime coins {m.data.totalCoins}, began {m.isBegan}, game over {m.isGameOver}, muted {m.soundMuted}");
+		var worn = m.data.wearingItems.Select(item => item.name).ToList();
+		string wears = worn.Count > 0 ? "wears " + string.Join(", ", worn) : "";
 		var bunny = GameObject.Find("Rabbit")?.GetComponent<BunnyController>();
-		if (bunny != null)
-			s.AppendLine($"rabbit at {bunny.transform.position}, jumps {bunny.jumpCount}, safe checking {bunny.safeChecking}, power-ups {bunny.GetComponent<PowerUpController>().powerUpsInUse.Count}");
+		if (bunny == null)
+		{
+			if (wears != "") s.AppendLine("rabbit " + wears);
+			return s.ToString();
+		}
+		s.AppendLine($"rabbit at {bunny.transform.position}, jumps {bunny.jumpCount}, safe checking {bunny.safeChecking}, power-ups {bunny.GetComponent<PowerUpController>().powerUpsInUse.Count}" + (wears != "" ? ", " + wears : ""));
+		foreach (var bar in InPlay.Where(o => o.tag == "Bar"))
+			s.AppendLine($"bar at {bar.transform.position}, coins {bar.GetComponentsInChildren<CoinController>().Length}");
+		foreach (var formation in InPlay.Select(o => o.GetComponent<FormationController>()).Where(f => f != null))
+		{
+			var birds = formation.GetComponentsInChildren<BirdController>().Where(bird => !bird.isDead).Select(bird => bird.transform.position);
+			s.AppendLine($"formation at {formation.transform.position}, live birds at {string.Join(", ", birds)}");
+		}
+		foreach (var barrier in InPlay.Where(o => o.tag == "Barrier"))
+			s.AppendLine($"barrier at {barrier.transform.position}");
+		foreach (var coin in InPlay.Where(o => o.GetComponent<SeparatedCoinController>() != null))
+			s.AppendLine($"dropped coin at {coin.transform.position}");
 		return s.ToString();
 	}
+
+	// The active objects, but for the formations and barrier parked at x = -100 until they are brought in.
+	static GameObject[] InPlay => Engine.Objects.Where(o => o.activeInHierarchy && o.transform.position.x != -100).ToArray();
 
 	static void Main(string[] args)
 	{
