@@ -2,46 +2,143 @@
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
-namespace Holoville.HOTween {
-public enum EaseType { Linear, EaseInOutSine, EaseInOutQuint }
-public class Tweener {
-	internal object t; internal float d, e; internal TweenParms p; internal Vector3 a; internal bool on;
-}
-public class TweenParms {
-	internal string n; internal object v; internal EaseType ea; internal float de; internal System.Action done, up;
-	public TweenParms Prop(string name, object value) { n = name; v = value; return this; }
-	public TweenParms Ease(EaseType e) { ea = e; return this; }
-	public TweenParms Delay(float s) { de = s; return this; }
-	public TweenParms OnComplete(System.Action cb) { done = cb; return this; }
-	public TweenParms OnUpdate(System.Action cb) { up = cb; return this; }
-}
-public static class HOTween {
-	static Runner r; static List<Tweener> all = new();
-	public static Tweener To(object target, float duration, TweenParms p) {
-		if (r == null) { all.Clear(); var g = new GameObject("HOTween"); Object.DontDestroyOnLoad(g); r = g.AddComponent<Runner>(); }
-		var w = new Tweener { t = target, d = duration, p = p }; all.Add(w); return w;
+
+namespace Holoville.HOTween
+{
+	public enum EaseType { Linear, EaseInOutSine, EaseInOutQuint }
+
+	public class Tweener
+	{
+		internal object target;
+		internal float duration;
+		internal float elapsed;
+		internal TweenParms parms;
+		internal Vector3 start;
+		internal bool started;
 	}
-	public static void Kill(object target) => all.RemoveAll(w => w.t == target);
-	static object Get(object t, string n) { var ty = t.GetType(); return ty.GetProperty(n)?.GetValue(t) ?? ty.GetField(n).GetValue(t); }
-	static void Set(object t, string n, object v) { var ty = t.GetType(); var pi = ty.GetProperty(n); if (pi != null) pi.SetValue(t, v); else ty.GetField(n).SetValue(t, v); }
-	static float Ease(EaseType e, float k) => e == EaseType.EaseInOutQuint ? (k < .5f ? 16 * k * k * k * k * k : 1 - System.MathF.Pow(2 - 2 * k, 5) / 2)
-		: e == EaseType.EaseInOutSine ? (1 - System.MathF.Cos(System.MathF.PI * k)) / 2 : k;
-	class Runner : MonoBehaviour {
-		void Update() {
-			float dt = Time.deltaTime;
-			foreach (var w in all.ToArray()) {
-				if (!all.Contains(w)) continue;
-				if (w.t is Object o && o == null) { all.Remove(w); continue; }
-				var p = w.p;
-				if ((w.e += dt) < p.de) continue;
-				if (!w.on) { w.on = true; w.a = (Vector3)Get(w.t, p.n); }
-				float k = System.Math.Min(1, (w.e - p.de) / w.d);
-				Set(w.t, p.n, k < 1 ? Vector3.LerpUnclamped(w.a, (Vector3)p.v, Ease(p.ea, k)) : p.v);
-				p.up?.Invoke();
-				if (k < 1) continue;
-				all.Remove(w); p.done?.Invoke();
+
+	public class TweenParms
+	{
+		internal string property;
+		internal object endValue;
+		internal EaseType easeType;
+		internal float delay;
+		internal System.Action onComplete;
+		internal System.Action onUpdate;
+
+		public TweenParms Prop(string name, object value)
+		{
+			property = name;
+			endValue = value;
+			return this;
+		}
+
+		public TweenParms Ease(EaseType ease)
+		{
+			easeType = ease;
+			return this;
+		}
+
+		public TweenParms Delay(float seconds)
+		{
+			delay = seconds;
+			return this;
+		}
+
+		public TweenParms OnComplete(System.Action callback)
+		{
+			onComplete = callback;
+			return this;
+		}
+
+		public TweenParms OnUpdate(System.Action callback)
+		{
+			onUpdate = callback;
+			return this;
+		}
+	}
+
+	public static class HOTween
+	{
+		static Runner runner;
+		static List<Tweener> tweens = new();
+
+		public static Tweener To(object target, float duration, TweenParms parms)
+		{
+			if (runner == null)
+			{
+				tweens.Clear();
+				var runnerObject = new GameObject("HOTween");
+				Object.DontDestroyOnLoad(runnerObject);
+				runner = runnerObject.AddComponent<Runner>();
+			}
+			var tween = new Tweener { target = target, duration = duration, parms = parms };
+			tweens.Add(tween);
+			return tween;
+		}
+
+		public static void Kill(object target) => tweens.RemoveAll(tween => tween.target == target);
+
+		static object Get(object target, string name)
+		{
+			var type = target.GetType();
+			return type.GetProperty(name)?.GetValue(target) ?? type.GetField(name).GetValue(target);
+		}
+
+		static void Set(object target, string name, object value)
+		{
+			var type = target.GetType();
+			var property = type.GetProperty(name);
+			if (property != null)
+				property.SetValue(target, value);
+			else
+				type.GetField(name).SetValue(target, value);
+		}
+
+		static float Ease(EaseType ease, float progress)
+		{
+			if (ease == EaseType.EaseInOutQuint)
+				return progress < .5f ? 16 * progress * progress * progress * progress * progress : 1 - System.MathF.Pow(2 - 2 * progress, 5) / 2;
+			if (ease == EaseType.EaseInOutSine)
+				return (1 - System.MathF.Cos(System.MathF.PI * progress)) / 2;
+			return progress;
+		}
+
+		class Runner : MonoBehaviour
+		{
+			void Update()
+			{
+				float deltaTime = Time.deltaTime;
+				foreach (var tween in tweens.ToArray())
+				{
+					if (!tweens.Contains(tween))
+						continue;
+					if (tween.target is Object unityObject && unityObject == null)
+					{
+						tweens.Remove(tween);
+						continue;
+					}
+					var parms = tween.parms;
+					tween.elapsed += deltaTime;
+					if (tween.elapsed < parms.delay)
+						continue;
+					if (!tween.started)
+					{
+						tween.started = true;
+						tween.start = (Vector3)Get(tween.target, parms.property);
+					}
+					float progress = System.Math.Min(1, (tween.elapsed - parms.delay) / tween.duration);
+					if (progress < 1)
+						Set(tween.target, parms.property, Vector3.LerpUnclamped(tween.start, (Vector3)parms.endValue, Ease(parms.easeType, progress)));
+					else
+						Set(tween.target, parms.property, parms.endValue);
+					parms.onUpdate?.Invoke();
+					if (progress < 1)
+						continue;
+					tweens.Remove(tween);
+					parms.onComplete?.Invoke();
+				}
 			}
 		}
 	}
-}
 }

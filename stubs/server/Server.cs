@@ -9,40 +9,78 @@ using System.Text;
 using System.Text.Json;
 using System.Threading;
 using System.Web;
-public static class Server {
-	static void Main(string[] a) {
-		string G(string k, string d) { int i = Array.IndexOf(a, k); return i >= 0 && i + 1 < a.Length ? a[i + 1] : d; }
-		int port = int.Parse(G("--port", "5080"));
-		Start(port, int.Parse(G("--store-version", "0")), G("--store-dir", Path.Combine("src", "StreamingAssets", "store_preload")));
+
+public static class Server
+{
+	static void Main(string[] args)
+	{
+		string Setting(string flag, string otherwise)
+		{
+			int index = Array.IndexOf(args, flag);
+			return index >= 0 && index + 1 < args.Length ? args[index + 1] : otherwise;
+		}
+		int port = int.Parse(Setting("--port", "5080"));
+		int storeVersion = int.Parse(Setting("--store-version", "0"));
+		string storeDir = Setting("--store-dir", Path.Combine("src", "StreamingAssets", "store_preload"));
+		Start(port, storeVersion, storeDir);
 		Console.WriteLine($"http://127.0.0.1:{port}/");
 		Thread.Sleep(-1);
 	}
-	public static HttpListener Start(int port, int storeVersion, string storeDir) {
-		var l = new HttpListener();
-		l.Prefixes.Add($"http://127.0.0.1:{port}/");
-		l.Start();
-		var list = new List<(string name, int kills, int coins, DateTime t)>();
-		new Thread(() => {
-			try { while (true) {
-				var c = l.GetContext(); var q = c.Request; var p = q.Url.AbsolutePath; byte[] b = null;
-				try {
-					if (p == "/scores" && q.HttpMethod == "POST") {
-						var f = HttpUtility.ParseQueryString(new StreamReader(q.InputStream).ReadToEnd());
-						list.Add((f["name"], int.Parse(f["kills"]), int.Parse(f["coins"]), DateTime.UtcNow));
-						b = Encoding.UTF8.GetBytes("ok");
-					} else if (p == "/scores") {
-						var from = DateTime.UtcNow.AddSeconds(-double.Parse(q.QueryString["from_ts"]));
-						b = JsonSerializer.SerializeToUtf8Bytes(list.Where(e => e.t >= from).OrderByDescending(e => e.coins + e.kills)
-							.Select(e => new { e.name, e.kills, e.coins }));
-					} else if (p == "/store/currentVersion") b = Encoding.UTF8.GetBytes(storeVersion + "");
-					else if (p == $"/store/store-{storeVersion}.zip") {
-						var m = new MemoryStream(); ZipFile.CreateFromDirectory(storeDir, m); b = m.ToArray();
+
+	public static HttpListener Start(int port, int storeVersion, string storeDir)
+	{
+		var listener = new HttpListener();
+		listener.Prefixes.Add($"http://127.0.0.1:{port}/");
+		listener.Start();
+		var entries = new List<(string name, int kills, int coins, DateTime time)>();
+		new Thread(() =>
+		{
+			try
+			{
+				while (true)
+				{
+					var context = listener.GetContext();
+					var request = context.Request;
+					var path = request.Url.AbsolutePath;
+					byte[] body = null;
+					try
+					{
+						if (path == "/scores" && request.HttpMethod == "POST")
+						{
+							var form = HttpUtility.ParseQueryString(new StreamReader(request.InputStream).ReadToEnd());
+							entries.Add((form["name"], int.Parse(form["kills"]), int.Parse(form["coins"]), DateTime.UtcNow));
+							body = Encoding.UTF8.GetBytes("ok");
+						}
+						else if (path == "/scores")
+						{
+							var from = DateTime.UtcNow.AddSeconds(-double.Parse(request.QueryString["from_ts"]));
+							var recent = entries.Where(entry => entry.time >= from).OrderByDescending(entry => entry.coins + entry.kills);
+							body = JsonSerializer.SerializeToUtf8Bytes(recent.Select(entry => new { entry.name, entry.kills, entry.coins }));
+						}
+						else if (path == "/store/currentVersion")
+							body = Encoding.UTF8.GetBytes(storeVersion + "");
+						else if (path == $"/store/store-{storeVersion}.zip")
+						{
+							var zip = new MemoryStream();
+							ZipFile.CreateFromDirectory(storeDir, zip);
+							body = zip.ToArray();
+						}
+						if (body == null)
+							context.Response.StatusCode = 404;
+						else
+							context.Response.OutputStream.Write(body);
 					}
-					if (b == null) c.Response.StatusCode = 404; else c.Response.OutputStream.Write(b);
-				} catch { c.Response.StatusCode = 500; }
-				c.Response.Close();
-			} } catch { }
+					catch
+					{
+						context.Response.StatusCode = 500;
+					}
+					context.Response.Close();
+				}
+			}
+			catch
+			{
+			}
 		}) { IsBackground = true }.Start();
-		return l;
+		return listener;
 	}
 }
