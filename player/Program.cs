@@ -98,22 +98,21 @@ public static class Player
 			return s.ToString();
 		}
 		s.AppendLine($"rabbit at {bunny.transform.position}, jumps {bunny.jumpCount}, safe checking {bunny.safeChecking}, power-ups {bunny.GetComponent<PowerUpController>().powerUpsInUse.Count}" + (wears != "" ? ", " + wears : ""));
-		foreach (var bar in InPlay.Where(o => o.tag == "Bar"))
+		// The active objects, but for the formations and barrier parked at x = -100 until they are brought in.
+		var inPlay = Engine.Objects.Where(o => o.activeInHierarchy && o.transform.position.x != -100).ToList();
+		foreach (var bar in inPlay.Where(o => o.tag == "Bar"))
 			s.AppendLine($"bar at {bar.transform.position}, coins {bar.GetComponentsInChildren<CoinController>().Length}");
-		foreach (var formation in InPlay.Select(o => o.GetComponent<FormationController>()).Where(f => f != null))
+		foreach (var formation in inPlay.Select(o => o.GetComponent<FormationController>()).Where(f => f != null))
 		{
 			var birds = formation.GetComponentsInChildren<BirdController>().Where(bird => !bird.isDead).Select(bird => bird.transform.position);
 			s.AppendLine($"formation at {formation.transform.position}, live birds at {string.Join(", ", birds)}");
 		}
-		foreach (var barrier in InPlay.Where(o => o.tag == "Barrier"))
+		foreach (var barrier in inPlay.Where(o => o.tag == "Barrier"))
 			s.AppendLine($"barrier at {barrier.transform.position}");
-		foreach (var coin in InPlay.Where(o => o.GetComponent<SeparatedCoinController>() != null))
+		foreach (var coin in inPlay.Where(o => o.GetComponent<SeparatedCoinController>() != null))
 			s.AppendLine($"dropped coin at {coin.transform.position}");
 		return s.ToString();
 	}
-
-	// The active objects, but for the formations and barrier parked at x = -100 until they are brought in.
-	static GameObject[] InPlay => Engine.Objects.Where(o => o.activeInHierarchy && o.transform.position.x != -100).ToArray();
 
 	static void Main(string[] args)
 	{
