@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
@@ -16,6 +17,8 @@ public static class Player
 	public static void Boot(string server, string dataFolder)
 	{
 		Engine.Clear();
+		// A start is a new process, where the mute button's once-only flag is still unset.
+		typeof(MuteController).GetField("initedOnce", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 		Directory.CreateDirectory(dataFolder);
 		Application.persistentDataPath = dataFolder;
 		SaveLoad.currentFilePath = Path.Combine(dataFolder, "SaveGame");

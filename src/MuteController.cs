@@ -26,6 +26,7 @@ public class MuteController : MonoBehaviour {
 			Singleton<Manager>.Instance.music = GameObject.Find ("Game Music");
 			// Keeps the music object alive across scene loads.
 			DontDestroyOnLoad(Singleton<Manager>.Instance.music);
+			initedOnce = true;
 		}
 		// Restores the stored setting: 1 means muted, and a missing key counts as unmuted.
 		Singleton<Manager>.Instance.SetMute(PlayerPrefs.GetInt("GameIsMuted", 0) == 1);

@@ -47,7 +47,7 @@ public class StoreController: MonoBehaviour
                 WWW zipWWW = new WWW( storeServer + "/store-" + version.ToString() + ".zip" );
                 yield return zipWWW;
 
-                if ( zipWWW.isDone ) {
+                if ( zipWWW.isDone && String.IsNullOrEmpty( zipWWW.error ) ) {
                     if ( Directory.Exists( localStorePath ) ) {
                         Manager.DeleteDirectory( localStorePath );
                     }

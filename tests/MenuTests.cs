@@ -52,6 +52,12 @@ public class MenuTests : Play
 		Do("press Back");
 		Do("wait 1.2");
 		Assert.Null(Find("StorePanel"));
+
+		// A newer version whose zip fails to download leaves the stored one in use.
+		Serve(3, Path.Combine(data, "missing"));
+		OpenStore();
+		Assert.Equal(2, PlayerPrefs.GetInt("BSLastVersion"));
+		Assert.Equal(2, Named("Category(Clone)").Length);
 	}
 
 	[Fact]
