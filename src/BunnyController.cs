@@ -139,7 +139,7 @@ public class BunnyController : MonoBehaviour
         {
             Camera.main.transform.position = new Vector3(0, transform.position.y - .3f, Camera.main.transform.position.z);
             cloudCam.transform.position = new Vector3(cloudCam.transform.position.x, (transform.position.y - .3f) * 0.1f - 50, cloudCam.transform.position.z);
-            forestCam.transform.position = new Vector3(forestCam.transform.position.x, (transform.position.y - .3f) * 0.75f - 90, cloudCam.transform.position.z);
+            forestCam.transform.position = new Vector3(forestCam.transform.position.x, (transform.position.y - .3f) * 0.75f - 90, forestCam.transform.position.z);
         }
     }
 

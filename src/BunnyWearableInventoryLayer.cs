@@ -30,6 +30,10 @@ public class BunnyWearableInventoryLayer : MonoBehaviour {
 
 	void UpdateLayer () {
 		foreach(Transform t in inventoryLayers.transform) {
+			Sprite worn = t.GetComponent<SpriteRenderer> ().sprite;
+			if (worn != null) {
+				Destroy (worn.texture);
+			}
 			Destroy (t.gameObject);
 		}
 
@@ -64,10 +68,15 @@ public class BunnyWearableInventoryLayer : MonoBehaviour {
 		WWW www = new WWW(url);
 		yield return www;
 
+		// The layer is gone when the layers were rebuilt while this image loaded.
+		if (spriteRenderer == null) {
+			yield break;
+		}
+
 		var tex = www.texture;
 
 		tex.filterMode = FilterMode.Point;
-		spriteRenderer.sprite = Sprite.Create(tex, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0,0));
+		spriteRenderer.sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0,0));
 	}
 
 

@@ -85,6 +85,6 @@ public class InventoryController : MonoBehaviour {
 		
 		// Point filtering keeps hard pixel edges, and the sprite pivot is its bottom-left corner.
 		tex.filterMode = FilterMode.Point;
-		im.sprite = Sprite.Create(tex, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0,0));
+		im.sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0,0));
 	}
 }

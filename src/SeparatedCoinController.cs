@@ -34,6 +34,8 @@ public class SeparatedCoinController : MonoBehaviour {
 		if(coinBounds.Intersects(bunnyBounds)) {
 			// Destroy takes effect at frame end, so the count and sound below still run.
 			Destroy(this.gameObject);
+			// Disabled, the coin is not counted again by a later fixed step of the same frame.
+			enabled = false;
 			Singleton<Manager>.Instance.coins++;
 			
 			if(!Singleton<Manager>.Instance.soundMuted) {

@@ -98,11 +98,11 @@ public class StoreController: MonoBehaviour
                 Item localItemWear = Singleton<Manager>.Instance.data.wearingItems.Find( (Item i) => {
                     return i.name == product["name"].Value && i.type == ProductView.TypeToInt( product["type"].Value );
                 });
-                if ( localItem != null ) {
+                if ( localItem != null && product ["pixelOffset"] != null ) {
                     ticks++;
                 }
 
-                if ( localItemWear != null ) {
+                if ( localItemWear != null && product ["pixelOffset"] != null ) {
                     ticks++;
                 }
             }

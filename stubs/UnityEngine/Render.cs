@@ -43,7 +43,7 @@ namespace UnityEngine
 	public enum FilterMode { Point, Bilinear }
 	public enum TextureFormat { RGBA32 }
 
-	public class Texture
+	public class Texture : Object
 	{
 		public int width, height;
 		public FilterMode filterMode = FilterMode.Bilinear;
