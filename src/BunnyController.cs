@@ -66,7 +66,7 @@ public class BunnyController : MonoBehaviour
 
         // Every per-run flag on the shared manager is reset here, because the singleton outlives
         // the scene and would otherwise carry the last run's state.
-        manager = Singleton<global::Manager>.Instance;
+        manager = Singleton<Manager>.Instance;
 
         manager.queen = UnityEngine.Random.Range(0, 10);
         manager.isBegan = false;
@@ -161,7 +161,7 @@ public class BunnyController : MonoBehaviour
     /// </summary>
     void TouchDown()
     {
-        if (Singleton<global::Manager>.Instance.isGameOver || safeChecking)
+        if (Singleton<Manager>.Instance.isGameOver || safeChecking)
         {
             return;
         }
@@ -180,17 +180,17 @@ public class BunnyController : MonoBehaviour
             transform.rotation = Quaternion.AngleAxis(30, Vector3.forward);
             jumpTime = Time.time;
 
-            if (!Singleton<global::Manager>.Instance.soundMuted)
+            if (!Singleton<Manager>.Instance.soundMuted)
             {
                 jumpSound.Play();
             }
         }
         // The first tap of a run or replay starts the game; bars and barriers appear 1.5 s later.
-        if (!Singleton<global::Manager>.Instance.isBegan && !Singleton<global::Manager>.Instance.isGameOver)
+        if (!Singleton<Manager>.Instance.isBegan && !Singleton<Manager>.Instance.isGameOver)
         {
-            if (Singleton<global::Manager>.Instance.isInstantReplay)
+            if (Singleton<Manager>.Instance.isInstantReplay)
             {
-                Singleton<global::Manager>.Instance.ResumeGame();
+                Singleton<Manager>.Instance.ResumeGame();
                 Animate();
                 if (bam != null)
                 {
@@ -201,7 +201,7 @@ public class BunnyController : MonoBehaviour
             GameObject hand = GameObject.Find("Hand");
             // Throws if no active object named "Hand" exists, since Find returns null.
             hand.SetActive(false);
-            Singleton<global::Manager>.Instance.isBegan = true;
+            Singleton<Manager>.Instance.isBegan = true;
             Invoke("StartLevel", 1.5f);
         }
     }
@@ -286,7 +286,7 @@ public class BunnyController : MonoBehaviour
 
         // Runs once per run: the isGameOver guard above stops a second collision from replaying
         // the sound and reopening the window.
-        if (!Singleton<global::Manager>.Instance.soundMuted)
+        if (!Singleton<Manager>.Instance.soundMuted)
         {
             hitSound.Play();
         }
@@ -296,8 +296,8 @@ public class BunnyController : MonoBehaviour
             bam.active = false;
         }
 
-        Singleton<global::Manager>.Instance.isGameOver = true;
-        Singleton<global::Manager>.Instance.PauseGame();
+        Singleton<Manager>.Instance.isGameOver = true;
+        Singleton<Manager>.Instance.PauseGame();
 
         bunnyInner.GetComponent<Renderer>().material.mainTexture = deadImage;
         bunnyInner.GetComponent<Renderer>().material.mainTextureOffset = Vector2.zero;
@@ -325,11 +325,11 @@ public class BunnyController : MonoBehaviour
     {
 
         go.GetComponent<Rigidbody2D>().isKinematic = false;
-        if (!Singleton<global::Manager>.Instance.soundMuted)
+        if (!Singleton<Manager>.Instance.soundMuted)
         {
             killBirdSound.Play();
         }
-        Singleton<global::Manager>.Instance.kills++;
+        Singleton<Manager>.Instance.kills++;
 
         GameObject poofCopy = (GameObject)Instantiate(poof);
         poofCopy.transform.position = go.transform.position;
@@ -364,7 +364,7 @@ public class BunnyController : MonoBehaviour
             coin.transform.position = go.transform.position;
             coin.SetActive(true);
 
-            if (!Singleton<global::Manager>.Instance.soundMuted)
+            if (!Singleton<Manager>.Instance.soundMuted)
             {
                 GameObject clone = new GameObject();
                 clone.AddComponent<AudioSource>();
@@ -402,7 +402,7 @@ public class BunnyController : MonoBehaviour
                 if (jumpDebounce < Time.time)
                 {
                     jumpCount = 0;
-                    Singleton<global::Manager>.Instance.touchedBarOnce = true;
+                    Singleton<Manager>.Instance.touchedBarOnce = true;
                 }
             }
             else
@@ -414,7 +414,7 @@ public class BunnyController : MonoBehaviour
         // take-off frame from counting.
         if (cName.Equals("Grass") && jumpDebounce < Time.time)
         {
-            if (Singleton<global::Manager>.Instance.touchedBarOnce)
+            if (Singleton<Manager>.Instance.touchedBarOnce)
             {
                 GameOver();
             }

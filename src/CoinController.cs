@@ -9,7 +9,7 @@ public class CoinController : MonoBehaviour
 	{
 		// Hidden or post-game coins are skipped so they cannot be collected twice or after the run
 		// ends.
-		if (GetComponent<Renderer>().enabled == false || Singleton<global::Manager>.Instance.isGameOver)
+		if (GetComponent<Renderer>().enabled == false || Singleton<Manager>.Instance.isGameOver)
 		{
 			return;
 		}
@@ -25,8 +25,8 @@ public class CoinController : MonoBehaviour
 		if (bounds.Intersects(bunnyBounds))
 		{
 			gameObject.SetActive(false);
-			Singleton<global::Manager>.Instance.coins++;
-			if (!Singleton<global::Manager>.Instance.soundMuted)
+			Singleton<Manager>.Instance.coins++;
+			if (!Singleton<Manager>.Instance.soundMuted)
 			{
 				coinSound.Play();
 			}

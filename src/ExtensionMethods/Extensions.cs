@@ -9,7 +9,7 @@ namespace ExtensionMethods
 		/// </summary>
 		public static void ManagedPlay(this AudioSource source)
 		{
-			if (!Singleton<global::Manager>.Instance.soundMuted)
+			if (!Singleton<Manager>.Instance.soundMuted)
 			{
 				source.Play();
 			}
