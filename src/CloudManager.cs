@@ -15,7 +15,7 @@ public class CloudManager : MonoBehaviour
 
 	public Vector2 minDistance;
 
-	private System.Collections.ArrayList clouds;
+	private ArrayList clouds;
 
 	private GameObject lastCloud;
 
@@ -56,7 +56,7 @@ public class CloudManager : MonoBehaviour
 		{
 			camera = Camera.main;
 		}
-		clouds = new System.Collections.ArrayList();
+		clouds = new ArrayList();
 
 		for (int i = 0; i < amountOfClouds; i++)
 		{

@@ -55,9 +55,9 @@ public class GameOverController : MonoBehaviour {
 		// stores the list without refreshing a board that is still scaling in.
 		isOpen = false;
 		if (!Manager.Instance.NoInternet()) {
-			DateTime yesterday = System.DateTime.UtcNow.Date;
+			DateTime yesterday = DateTime.UtcNow.Date;
 			// Seconds since midnight UTC, not a Unix timestamp. For example, 01:30 UTC gives 5400.
-			int ts = (int)System.DateTime.UtcNow.Subtract(yesterday).TotalSeconds;
+			int ts = (int)DateTime.UtcNow.Subtract(yesterday).TotalSeconds;
 			string score_url = Main.main.scoreServer+"?from_ts="+ts;
 			WWW www = new WWW(score_url);
 			StartCoroutine(Fetch(www));
@@ -74,7 +74,7 @@ public class GameOverController : MonoBehaviour {
 		instantReplay.RefreshSpotlight();
 		TweenParms myAnimation = new TweenParms().Prop("localScale", new Vector3(1,1,1))
 								   .Ease(EaseType.EaseInOutSine).Delay(1).OnComplete(GameOverScreenComplete);
-		Holoville.HOTween.HOTween.To (this.gameObject.transform, 0.5f, myAnimation);	
+		HOTween.To (this.gameObject.transform, 0.5f, myAnimation);	
 		// The round score is coins plus kills. For example, 12 coins and 3 kills gives 15.
 		totalScore = Manager.Instance.coins+Manager.Instance.kills;
 		
@@ -119,7 +119,7 @@ public class GameOverController : MonoBehaviour {
 					{
 						var dict = new Dictionary<string, string>();
 				        dict["score"] = totalScore.ToString();
-				        FB.API ("/me/scores", Facebook.Unity.HttpMethod.POST, FacebookDidPostScore, dict);
+				        FB.API ("/me/scores", HttpMethod.POST, FacebookDidPostScore, dict);
 					}
 					break;
 				}
@@ -136,7 +136,7 @@ public class GameOverController : MonoBehaviour {
 	
 	void SafeScoreToFB() {
 		if (FB.IsLoggedIn) {
-			FB.API ("/"+Manager.Instance.FBUserID+"/scores", Facebook.Unity.HttpMethod.GET, FacebookDidGetScore);
+			FB.API ("/"+Manager.Instance.FBUserID+"/scores", HttpMethod.GET, FacebookDidGetScore);
 		}
 	}
 	

@@ -52,7 +52,7 @@ public class InputDialog : MonoBehaviour {
 		isShowing = true;
 		Vector3 pos = transform.localPosition;
 		pos.y = 0.5f;
-		Holoville.HOTween.HOTween.To (transform, 1, new Holoville.HOTween.TweenParms().Prop("localPosition", pos).Ease(EaseType.EaseInOutQuint).OnComplete(ShowComplete).OnUpdate(ShowStep));
+		HOTween.To (transform, 1, new TweenParms().Prop("localPosition", pos).Ease(EaseType.EaseInOutQuint).OnComplete(ShowComplete).OnUpdate(ShowStep));
 		
 	}
 	
@@ -63,7 +63,7 @@ public class InputDialog : MonoBehaviour {
 		isShowing = true;
 		Vector3 pos = transform.localPosition;
 		pos.y = -8;
-		Holoville.HOTween.HOTween.To (transform, 1, new Holoville.HOTween.TweenParms().Prop("localPosition", pos).Ease(EaseType.EaseInOutQuint).OnComplete(HideComplete).OnUpdate(ShowStep));
+		HOTween.To (transform, 1, new TweenParms().Prop("localPosition", pos).Ease(EaseType.EaseInOutQuint).OnComplete(HideComplete).OnUpdate(ShowStep));
 
 	}
 	

@@ -89,7 +89,7 @@ public class InstantReplay : MonoBehaviour {
 			.Prop("localScale", new Vector3(0,0,0))
 			.Ease(EaseType.EaseInOutSine)
 			.OnComplete(InstantReplayAnimationComplete);
-		Holoville.HOTween.HOTween.To (gameOver.transform, 0.5f, myAnimation);	
+		HOTween.To (gameOver.transform, 0.5f, myAnimation);	
 	}
 	
 	void InstantReplayVideo() {
