@@ -22,7 +22,7 @@ public class BarsManager : MonoBehaviour {
 
 	public void AddBars () {
 		while (bars.Count < count) {
-			GameObject bar = (GameObject)Instantiate (barPrototype);
+			GameObject bar = Instantiate (barPrototype);
 			bar.transform.parent = transform;
 			bar.SetActive (true);
 			Place (bar);

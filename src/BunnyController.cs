@@ -331,7 +331,7 @@ public class BunnyController : MonoBehaviour
         }
         Singleton<Manager>.Instance.kills++;
 
-        GameObject poofCopy = (GameObject)Instantiate(poof);
+        GameObject poofCopy = Instantiate(poof);
         poofCopy.transform.position = go.transform.position;
         poofCopy.SetActive(true);
 
@@ -356,11 +356,11 @@ public class BunnyController : MonoBehaviour
             go.GetComponent<Rigidbody2D>().isKinematic = false;
             go.SetActive(false);
 
-            GameObject poofCopy = (GameObject)Instantiate(poof);
+            GameObject poofCopy = Instantiate(poof);
             poofCopy.transform.position = go.transform.position;
             poofCopy.SetActive(true);
 
-            GameObject coin = (GameObject)Instantiate(separatedCoin);
+            GameObject coin = Instantiate(separatedCoin);
             coin.transform.position = go.transform.position;
             coin.SetActive(true);
 

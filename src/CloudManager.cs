@@ -60,7 +60,7 @@ public class CloudManager : MonoBehaviour
 
 		for (int i = 0; i < amountOfClouds; i++)
 		{
-			GameObject clone = (GameObject)Instantiate(cloudPrototype);
+			GameObject clone = Instantiate(cloudPrototype);
 			clone.SetActive(true);
 			clone.name = "Cloud " + i;
 

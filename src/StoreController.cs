@@ -302,7 +302,7 @@ public class StoreController: MonoBehaviour
             cacheTexture.filterMode = FilterMode.Point;
             cacheTexture.LoadImage(cacheBytes);
 
-            Sprite res = Sprite.Create(cacheTexture, new Rect(0f, 0f, (float) cacheTexture.width, (float) cacheTexture.height), new Vector2(0.5f, 0.5f));
+            Sprite res = Sprite.Create(cacheTexture, new Rect(0f, 0f, cacheTexture.width, cacheTexture.height), new Vector2(0.5f, 0.5f));
             return res;
         } else {
             return null;
