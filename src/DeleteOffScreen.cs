@@ -18,8 +18,8 @@ public class DeleteOffScreen : MonoBehaviour
     {
         while (true)
         {
-            Vector3 worldPos = Camera.main.WorldToViewportPoint(new Vector3(transform.position.x + transform.localScale.x / 2, transform.position.y, 0));
-            if (worldPos.x < 0)
+            Vector3 viewportPos = Camera.main.WorldToViewportPoint(new Vector3(transform.position.x + transform.localScale.x / 2, transform.position.y, 0));
+            if (viewportPos.x < 0)
             {
                 Destroy(gameObject);
                 break;

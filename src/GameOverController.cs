@@ -55,9 +55,9 @@ public class GameOverController : MonoBehaviour {
 		// stores the list without refreshing a board that is still scaling in.
 		isOpen = false;
 		if (!Manager.Instance.NoInternet()) {
-			DateTime yesterday = DateTime.UtcNow.Date;
+			DateTime midnight = DateTime.UtcNow.Date;
 			// Seconds since midnight UTC, not a Unix timestamp. For example, 01:30 UTC gives 5400.
-			int ts = (int)DateTime.UtcNow.Subtract(yesterday).TotalSeconds;
+			int ts = (int)DateTime.UtcNow.Subtract(midnight).TotalSeconds;
 			string score_url = Main.main.scoreServer+"?from_ts="+ts;
 			WWW www = new WWW(score_url);
 			StartCoroutine(Fetch(www));
@@ -86,7 +86,7 @@ public class GameOverController : MonoBehaviour {
 		SaveLoad.Save();
 		if (newHiscore) {
 			PlayerPrefs.SetInt("score",totalScore);
-			SafeScoreToFB();
+			SaveScoreToFB();
 			
 			
 			Manager.Instance.PostDefaultEvent(Manager.Instance.hiscoreString(totalScore));
@@ -109,9 +109,9 @@ public class GameOverController : MonoBehaviour {
 	void FacebookDidGetScore(IGraphResult result) {
 		if (String.IsNullOrEmpty(result.Error)) {
 			var dictionary = JSON.Parse(result.RawResult);
-			JSONArray enumerator = dictionary["data"].AsArray;
+			JSONArray scores = dictionary["data"].AsArray;
 			
-			foreach (JSONNode hit in enumerator) {
+			foreach (JSONNode hit in scores) {
 				String uid = hit["user"]["id"];
 				if (uid==Manager.Instance.FBUserID) {
 					int prev_score = hit["score"].AsInt;
@@ -134,7 +134,7 @@ public class GameOverController : MonoBehaviour {
 		return inputDialog.isOpen || leaderboardGUI.isOpen;
 	}
 	
-	void SafeScoreToFB() {
+	void SaveScoreToFB() {
 		if (FB.IsLoggedIn) {
 			FB.API ("/"+Manager.Instance.FBUserID+"/scores", HttpMethod.GET, FacebookDidGetScore);
 		}

@@ -165,8 +165,8 @@ public class StoreController: MonoBehaviour
         }
 
         if (catIndex != -1 && prodIndex == -1) {
-            var cateogryProducts = store ["store"].AsArray [catIndex] ["products"].AsArray;
-            StartCoroutine(LoopOverItems(path, cateogryProducts));
+            var categoryProducts = store ["store"].AsArray [catIndex] ["products"].AsArray;
+            StartCoroutine(LoopOverItems(path, categoryProducts));
         }
 
         if ( catIndex != -1 && prodIndex != -1) {
