@@ -254,13 +254,10 @@ public class StoreController: MonoBehaviour
                 var icon = item["image"].Value;
 
                 fullImagePath = Path.Combine(path, icon);
-                Sprite _sprite = null;
                 Debug.Log("fullImagePath " + fullImagePath);
                 Action<int> runWithIdx = (int idx_) =>StartCoroutine (LoadSprite (fullImagePath, (Sprite s) => {
                     productPlace.productImage.sprite = s;
                     productPlace.price.text = price + string.Empty;
-
-                    _sprite = s;
 
                     obj.GetComponent<Button>().onClick.AddListener (() => {
                         productSpriteClicked = s;
